@@ -183,13 +183,13 @@ namespace UCU
             for(int l = 0; l < 4; l++)
             {
                 if (l == 0)
-                        path = Application.streamingAssetsPath + "\\Lprojectiles.txt";
+                        path = Application.streamingAssetsPath + "/Lprojectiles.txt";
                 if (l == 1)
-                        path = Application.streamingAssetsPath + "\\Lcombat.txt";
+                        path = Application.streamingAssetsPath + "/Lcombat.txt";
                 if (l == 2)
-                        path = Application.streamingAssetsPath + "\\Lclothing.txt";
+                        path = Application.streamingAssetsPath + "/Lclothing.txt";
                 if (l == 3)
-                        path = Application.streamingAssetsPath + "\\Lweapons.txt";
+                        path = Application.streamingAssetsPath + "/Lweapons.txt";
                 // Each run replaces the file, so it starts with just the header line before the
                 // entries are appended.
                 if (File.Exists(path))
@@ -274,13 +274,13 @@ namespace UCU
             foreach (var sdf in hsdfsdf)
             {
                 if(sdf == hsdfsdf[0])
-                path = Application.streamingAssetsPath + "\\unitbase.txt";
+                path = Application.streamingAssetsPath + "/unitbase.txt";
                 if(sdf == hsdfsdf[1])
-                path = Application.streamingAssetsPath + "\\combat.txt";
+                path = Application.streamingAssetsPath + "/combat.txt";
                 if (sdf == hsdfsdf[2])
-                    path = Application.streamingAssetsPath + "\\clothing.txt";
+                    path = Application.streamingAssetsPath + "/clothing.txt";
                 if (sdf == hsdfsdf[3])
-                    path = Application.streamingAssetsPath + "\\weapons.txt";
+                    path = Application.streamingAssetsPath + "/weapons.txt";
                 if (File.Exists(path))
                 {
                     File.Delete(path);
@@ -333,7 +333,7 @@ namespace UCU
             }       
             // Voices and projectiles come straight from the database rather than from GameObject
             // lists, so they are written outside the loop above.
-            path = Application.streamingAssetsPath + "\\voices.txt";
+            path = Application.streamingAssetsPath + "/voices.txt";
             if (File.Exists(path))
             {
                 File.Delete(path);
@@ -351,7 +351,7 @@ namespace UCU
                     sw.WriteLine($"{asq.name} {guid}");
                 }
             }
-            path = Application.streamingAssetsPath + "\\projectiles.txt";
+            path = Application.streamingAssetsPath + "/projectiles.txt";
             if (File.Exists(path))
             {
                 File.Delete(path);
