@@ -14,7 +14,7 @@ namespace UCU.Tests
         {
             var build = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/'));
             string player = Path.Combine(build.Parent.Parent.Parent.Parent.FullName, "stubs/Player/bin", build.Parent.Name, build.Name);
-            foreach (string file in Directory.GetFiles(player, "*", SearchOption.AllDirectories).Where(f => !f.Contains("BepInEx/config")))
+            foreach (string file in Directory.GetFiles(player, "*", SearchOption.AllDirectories).Where(f => !f.Contains("BepInEx/config") && !f.Contains("StreamingAssets")))
             {
                 string target = Path.Combine(Folder, Path.GetRelativePath(player, file));
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
@@ -40,7 +40,7 @@ namespace UCU.Tests
         /// <summary>What the nth command of that text printed.</summary>
         public static string After(string output, string command, int nth = 0)
         {
-            return output.Split("\n> ").Where(b => b.StartsWith(command + "\n")).ElementAt(nth);
+            return output.Split("\n> ").Where(b => (b + "\n").StartsWith(command + "\n")).ElementAt(nth);
         }
 
         public string Config { get { return File.ReadAllText(Path.Combine(Folder, "BepInEx/config/org.bepinex.plugins.UCM.cfg")); } }

@@ -12,7 +12,7 @@ namespace UCU.Tests
         public void StartLoadsThePluginWithItsConfigPanelAndPatches()
         {
             using var game = new GameProcess();
-            string output = game.Play("show EDITORTOGGLE; show Label; show MapDropdown");
+            string output = game.Play("click EDITORTOGGLE; click head; show EDITORTOGGLE; show Label; show MapDropdown");
             Assert.Contains("Loading [UCM 6.0.0] (UCU.Main)", output);
             Assert.Contains("Skipping [UCM 6.0.0] (UCU.Example)", output);
             // StartUp wakes again on the panel's own Main: the same bundle cannot load twice, and the game goes on.
@@ -22,6 +22,8 @@ namespace UCU.Tests
             {
                 Assert.Contains(key, game.Config);
             }
+            // An editor button pressed in the main menu throws in the UI call; the game logs it and goes on.
+            Assert.Contains("NullReferenceException", After(output, "click head"));
             Assert.Contains("Image: color = " + Background, After(output, "show EDITORTOGGLE"));
             Assert.Contains("Text: text = \"_\"; color = " + White, After(output, "show Label"));
             Assert.Contains("options = [MainMenu, UnitCreator, Farmland, Hills]", After(output, "show MapDropdown"));

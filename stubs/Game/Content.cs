@@ -127,6 +127,7 @@ public static class GameContent
         Transform moves = Make("Combat Moves", ui).transform;
         foreach (string header in new[] { "Moves Title", "Slot A", "Slot B", "Divider" }) Make(header, moves);
         Make("Unit");
+        Make("Units");
         Make("Plane").AddComponent<MeshRenderer>().materials = new[] { new Material { name = "Ground" } };
         Make("UI Camera");
         GameObject camera = Make("Main Camera");

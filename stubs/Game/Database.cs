@@ -100,10 +100,11 @@ namespace Landfall.TABS
             m_props = other.m_props.ToArray();
         }
 
-        /// <summary>Places a unit of the team in the battle.</summary>
+        /// <summary>Places a unit of the team in the battle, under the scene's Units.</summary>
         public GameObject Spawn(Vector3 position, Quaternion rotation, Team team, float size = 1)
         {
             var go = new GameObject("Spawned " + Entity.Name);
+            go.transform.SetParent(GameObject.Find("Units")?.transform);
             var unit = go.AddComponent<Unit>();
             unit.Entity = Entity;
             unit.team = team;

@@ -129,7 +129,8 @@ static void Show(string name)
         Console.WriteLine(name + ": " + (other.GetType().GetMethod("ToString").DeclaringType == other.GetType() ? other.ToString() : Fields(other)));
         return;
     }
-    Console.WriteLine(name + ": active " + g.activeInHierarchy + " (self " + g.activeSelf + "), position " + g.transform.position + ", scale " + g.transform.localScale + ", layer " + g.layer);
+    Console.WriteLine(name + ": active " + g.activeInHierarchy + " (self " + g.activeSelf + "), position " + g.transform.position + ", scale " + g.transform.localScale + ", layer " + g.layer
+        + (g.transform.childCount > 0 ? ", children " + Format(g.transform.Cast<Transform>().ToList()) : ""));
     foreach (Component c in g.GetComponents<Component>().Where(c => !(c is Transform)))
     {
         Console.WriteLine("  " + c.GetType().Name + (c is Behaviour b && !b.enabled ? " (disabled)" : "") + ": " + Fields(c));
