@@ -23,7 +23,6 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -116,8 +115,6 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
@@ -312,7 +309,6 @@ namespace UnityEngine
             List<Component> awake = deferred;
             deferred = null;
             foreach (Component c in awake) Awake(c);
-            SceneManagement.SceneManager.active = scene;
             SceneManagement.SceneManager.Loaded(scene, mode);
         }
 
@@ -427,7 +423,7 @@ namespace UnityEngine
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, WindowsEditor, LinuxPlayer }
+    public enum RuntimePlatform { WindowsPlayer, WindowsEditor }
 
     public static class Application
     {

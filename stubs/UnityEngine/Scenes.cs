@@ -14,10 +14,8 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        internal static string active = "";
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static int sceneCountInBuildSettings { get { return Engine.BuildScenes.Count; } }
-        public static Scene GetActiveScene() { return new Scene { name = active }; }
 
         /// <summary>The scene is loaded on the next frame.</summary>
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI: UnityEngine.Events (events with listeners and persistent calls),
+// Stand-in for Unity's UI: UnityEngine.Events (events with persistent calls),
 // UnityEngine.UI controls, UnityEngine.EventSystems (triggers, drag and click handlers) and TMPro
 // text. Not Unity: plain working replacements holding what the plugin and the other stand-ins call.
 using System;
@@ -8,8 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>
@@ -51,7 +49,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         public List<PersistentCall> calls = new List<PersistentCall>();
-        [NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
 
         public void AddPersistentCall(Object target, string method, object argument, bool dynamic)
         {
@@ -61,21 +58,18 @@ namespace UnityEngine.Events
         protected void Fire(params object[] args)
         {
             foreach (PersistentCall call in calls.ToList()) call.Run(args);
-            foreach (Delegate d in listeners.ToList()) Engine.Run(() => d.DynamicInvoke(args));
         }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) { listeners.Add(call); }
         public void Invoke() { Fire(); }
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void Invoke(T0 arg0) { Fire(arg0); }
     }
 }

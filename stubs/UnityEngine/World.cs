@@ -26,13 +26,6 @@ namespace UnityEngine
         public Vector3 size = new Vector3(1000, 600, 1000);
         public int heightmapResolution = 33;
         float[,] heights;
-        public float[,] GetHeights(int xBase, int yBase, int width, int height)
-        {
-            heights = heights ?? new float[heightmapResolution, heightmapResolution];
-            var part = new float[height, width];
-            for (int y = 0; y < height; y++) for (int x = 0; x < width; x++) part[y, x] = heights[yBase + y, xBase + x];
-            return part;
-        }
         public void SetHeights(int xBase, int yBase, float[,] part)
         {
             heights = heights ?? new float[heightmapResolution, heightmapResolution];
