@@ -394,7 +394,7 @@ namespace UnityEngine
                 foreach (object item in list) l.Add(Copy(item, map));
                 return l;
             }
-            if (value is Events.UnityEventBase || value.GetType().IsSerializable && !value.GetType().IsValueType)
+            if (value.GetType().IsSerializable && !value.GetType().IsValueType && value.GetType().Assembly != typeof(object).Assembly)
             {
                 object copy = memberwiseClone.Invoke(value, null);
                 Remap(copy, map);
