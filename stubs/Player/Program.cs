@@ -92,20 +92,9 @@ static bool Click(GameObject g)
     return acted;
 }
 
-static GameObject Lookup(string name, bool activeOnly)
-{
-    return activeOnly ? GameObject.Find(name) : Engine.SceneObjects().FirstOrDefault(g =>
-    {
-        Transform t = g.transform;
-        string[] parts = name.Split('/');
-        for (int i = parts.Length - 1; i >= 0; i--, t = t.parent) if (t == null || t.name != parts[i]) return false;
-        return true;
-    });
-}
-
 static void Act(string name, Func<GameObject, bool> action)
 {
-    GameObject g = Lookup(name, true);
+    GameObject g = Engine.Find(name, true);
     if (g == null) Console.WriteLine("No active object " + name);
     else if (!action(g)) Console.WriteLine("Nothing to do on " + name);
 }
@@ -117,7 +106,7 @@ static void Show(string name)
         Console.WriteLine("Time.timeScale = " + Format(Time.timeScale));
         return;
     }
-    GameObject g = Lookup(name, false);
+    GameObject g = Engine.Find(name, false);
     object other = (object)Resources.Load(name) ?? ServiceLocator.Services.Values.FirstOrDefault(s => s.GetType().Name == name);
     if (g == null && other == null)
     {

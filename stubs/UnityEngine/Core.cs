@@ -95,18 +95,7 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return transform.GetComponentsInChildren<T>(includeInactive); }
 
         /// <summary>Finds an active scene object by name, or by a path "a/b/c" of names.</summary>
-        public static GameObject Find(string name)
-        {
-            string[] parts = name.Split('/');
-            foreach (GameObject g in Engine.SceneObjects())
-            {
-                Transform t = g.transform;
-                int i = parts.Length - 1;
-                while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
-                if (i < 0 && g.activeInHierarchy) return g;
-            }
-            return null;
-        }
+        public static GameObject Find(string name) { return Engine.Find(name, true); }
     }
 
     public class Component : Object
@@ -228,6 +217,20 @@ namespace UnityEngine
         public static bool IsEditor;
 
         public static IEnumerable<GameObject> SceneObjects() { return objects.Where(g => !g.isAsset && !g.destroyed).ToList(); }
+
+        /// <summary>The first scene object named so, or whose path ends in "a/b/c"; inactive ones too unless activeOnly.</summary>
+        public static GameObject Find(string path, bool activeOnly)
+        {
+            string[] parts = path.Split('/');
+            foreach (GameObject g in SceneObjects())
+            {
+                Transform t = g.transform;
+                int i = parts.Length - 1;
+                while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
+                if (i < 0 && (!activeOnly || g.activeInHierarchy)) return g;
+            }
+            return null;
+        }
         /// <summary>Makes a GameObject that is loaded but in no scene, as a prefab in the game's data.</summary>
         public static GameObject NewAsset(string name) { return new GameObject(name, true); }
 
