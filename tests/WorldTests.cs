@@ -47,6 +47,11 @@ namespace UCU.Tests
             string Mean(string s) { return Regex.Match(s, @"heights mean ([\d.]+)").Groups[1].Value; }
             Assert.NotEqual("0.0000", Mean(first));
             Assert.NotEqual(Mean(first), Mean(second));
+
+            // A loaded map hides the Plane; the terrain still takes its material.
+            output = game.Play("scene UnitCreator; click WORLDTOGGLE; pick MapDropdown Farmland; click loadmap; click genterrain; show Terrain");
+            Assert.Contains("position (-300, -350, -300), scale (1, 1, 1), layer 9", After(output, "show Terrain"));
+            Assert.Contains("materialTemplate = Ground", After(output, "show Terrain"));
         }
 
         [Fact]

@@ -270,8 +270,8 @@ namespace UCU
                     // does with that layer.
                     tr.layer = 9;
                     // Borrows the material from the scene's "Plane" object, so this requires a
-                    // Plane to be present and active.
-                    tr.GetComponent<Terrain>().materialTemplate = GameObject.Find("Plane").GetComponent<MeshRenderer>().materials[0];
+                    // Plane to be present; it is found even while loadmap keeps it hidden.
+                    tr.GetComponent<Terrain>().materialTemplate = Resources.FindObjectsOfTypeAll<MeshRenderer>().First(x => x.gameObject.name == "Plane").materials[0];
                     tr.AddComponent<RandomizeTerrain>();
                     RandomizeTerrain pp = tr.GetComponent<RandomizeTerrain>();
                     // A constant curve of 1 over 0..1 gives RandomizeTerrain a flat weighting.
