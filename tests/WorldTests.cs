@@ -24,15 +24,18 @@ namespace UCU.Tests
             Assert.Contains("abilities: Dodge=Dodge, Charge=Charge, Nameless Move=Nameless Move, Blank Move=Blank Move\n", db);
             Assert.Contains("LUCM = true", game.Config);
 
-            // On restart the saved unit already finds its item, and the editor gets every loaded one.
-            output = game.Play("show LUCM; scene UnitCreator; show Landfall Unit Database");
+            // On restart the saved content loads and its unit already finds its item (a nameless
+            // projectile is no hindrance), and the editor gets every loaded one.
+            output = game.Play("show LUCM; scene UnitCreator; show Landfall Unit Database; show custombasedropdown");
             Assert.DoesNotContain("missing item", output);
+            Assert.Contains("Missing database ID 1:999", output);
             Assert.Contains("m_IsOn = True", After(output, "show LUCM"));
             db = After(output, "show Landfall Unit Database");
             Assert.Contains("weapons: Sword=Sword, Bow=Bow, Spear=Spear, Hidden Axe=Hidden Axe\n", db);
             Assert.Contains("props: Cool Hat=Cool Hat, Big Hat=Big Hat, Tunic=Tunic, Bracers=Bracers, Trousers=Trousers, Boots=Boots, Secret Cape=Secret Cape\n", db);
             Assert.Contains("abilities: Dodge=Dodge, Charge=Charge, Nameless Move=Nameless Move, Blank Move=Blank Move, Teleport=Teleport\n", db);
             Assert.Contains("projectiles: Arrow=Arrow, Boulder=Boulder, Cannonball=Cannonball, Dart=", db);
+            Assert.Contains("options = [Humanoid, Halfling, Giant]", After(output, "show custombasedropdown"));
         }
 
         [Fact]

@@ -138,7 +138,7 @@ namespace UCU
                        // nothing when the object was never added.
                        foreach(string name in NamesToHideProjectilesAnyways)
                         {
-                                if (item.gameObject.name.Contains(name) || item.Entity.Name.Contains(name))
+                                if (item.gameObject.name.Contains(name) || item.Entity.Name?.Contains(name) == true)
                             {
                                 listtttt.Remove(item.gameObject);
                             }
@@ -303,7 +303,7 @@ namespace UCU
                             }
                             foreach (string name in NamesToHideProjectilesAnyways)
                             {
-                                if (item.gameObject.name.Contains(name) || item.Entity.Name.Contains(name))
+                                if (item.gameObject.name.Contains(name) || item.Entity.Name?.Contains(name) == true)
                                 {
                                     listtttt.Remove(item.gameObject);
                                 }

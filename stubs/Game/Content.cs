@@ -60,7 +60,7 @@ public static class GameContent
         Item<ProjectileEntity>("Arrow", "Old Arrow");
         Item<ProjectileEntity>("Tesla Spark", "Spark");
         Item<ProjectileEntity>("Cannonball", "Cannonball");
-        Item<ProjectileEntity>("Dart", "");
+        Item<ProjectileEntity>("Dart", null);
         db.Voices.AddRange(new[] { "Knight Voice", "Viking Voice" }.Select(n => new VoiceBundle { name = n, Entity = new DatabaseEntity { Name = n, GUID = new DatabaseID(0, nextGuid++) } }));
         db.colorPalette.Colors = new[] { ("Red", new Color(1, 0, 0)), ("Green", new Color(0, 1, 0)), ("Gold", new Color(1, 0.8f, 0)) }
             .Select(c => new ColorPaletteData { m_name = c.Item1, m_color = c.Item2 }).ToArray();
