@@ -130,15 +130,16 @@ namespace UCU.Tests
         public void RandomiserWearsColoursAndRemoves()
         {
             using var game = new GameProcess();
-            string output = game.Play("scene UnitCreator; click RANDOMTOGGLE; click randomweapon; type randomizerfield 2; click randomweapon; click randomprojectile; "
+            string output = game.Play("scene UnitCreator; click RANDOMTOGGLE; click randomclothing; click randomclothingcolor; click randomweapon; type randomizerfield 2; click randomweapon; click randomprojectile; "
                 + "type randomizerfield2 1; click randomweaponcolor; type randomizerfield 0; click randomweaponcolor; type randomizerfield 3; click randomclothing; click randomability; "
-                + "type randomizerfield 2; type randomizerfield2 0; click randomclothingcolor; type randomizerfield 3; click randomclothingcolor; show UnitEditorManager; "
+                + "type randomizerfield 2; type randomizerfield2 0; click randomclothingcolor; type randomizerfield 5; click randomclothingcolor; show UnitEditorManager; "
                 + "pick RandomizerDropdown ABILITIES; click removeall; show Combat Moves; pick RandomizerDropdown CLOTHING; click removeall; show UnitEditorManager");
             string worn = After(output, "show UnitEditorManager");
             Assert.Matches(@"mainHandWeapon = \w+ \[-, (Red|Green|Gold)\] .* projectile -; offhandWeapon = \w+ \[-, (Red|Green|Gold)\] .* projectile [\w ]+;", worn);
-            Assert.Matches(@"equipedClothes = \[[^\[]+\[-, -\][^\[]+\[-, -\][^\[]+\[(Red|Green|Gold), -\][^\[]+\]; main", worn);
+            // The amount numbers the worn item to colour: 1 the first, 2 the second.
+            Assert.Matches(@"equipedClothes = \[[^\[]+\[(Red|Green|Gold), -\][^\[]+\[(Red|Green|Gold), -\][^\[]+\[-, -\][^\[]+\[-, -\][^\[]+\]; main", worn);
             Assert.Matches(@"equipedAbilities = \[[\w ]+, [\w ]+, [\w ]+\]", worn);
-            Assert.Contains("ArgumentOutOfRangeException", After(output, "click randomclothingcolor", 1));
+            Assert.Contains("ArgumentOutOfRangeException", After(output, "click randomclothingcolor", 2));
             Assert.Contains("children [Moves Title, Slot A, Slot B, Divider]", After(output, "show Combat Moves"));
             Assert.Contains("equipedClothes = []", After(output, "show UnitEditorManager", 1));
             Assert.Contains("equipedAbilities = []", After(output, "show UnitEditorManager", 1));

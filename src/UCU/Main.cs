@@ -638,9 +638,9 @@ namespace UCU
                 var t23 = t22.GetValue(i1);
                 var t24 = (List<UnitEditorManager.EquipedClothingWrapper>) t23;
                 var t20 = t24;
-                // Here randomizeramount is used as an index into the worn clothes, so 0 is the
-                // first item; an amount at or past the worn count throws.
-                i1.ColorProp(t20[randomizeramount], submeshindex, t19);
+                // Here randomizeramount is the worn item's number, so 1 is the first item; an
+                // amount past the worn count throws.
+                i1.ColorProp(t20[randomizeramount - 1], submeshindex, t19);
             }
             if (button == "randomability")
             {
