@@ -129,7 +129,10 @@ namespace UCU
             }
             this.gameObject.AddComponent<StartUp>();
             new Harmony("SoltevoUCM").PatchAll();
-            SetupUIColors();
+            if (!Application.isEditor)
+            {
+                SetupUIColors();
+            }
         }
 
         public void LoadConfig()
@@ -1023,7 +1026,7 @@ namespace UCU
 
         /// <summary>
         /// Must run after LoadConfig, because the config entries are read here; in the editor they
-        /// stay unbound.
+        /// stay unbound, so Awake skips it there.
         /// </summary>
         public static void SetupUIColors()
         {

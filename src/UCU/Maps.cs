@@ -39,7 +39,8 @@ namespace UCU
 
         /// <summary>
         /// Runs after the unit editor wakes and rebuilds the database lists that the editor reads.
-        /// Which sources are used depends on the LUCM setting.
+        /// Which sources are used depends on the LUCM setting, which counts as off in the editor,
+        /// where the config stays unbound.
         /// </summary>
         [HarmonyPatch(typeof(UnitEditorManager), "Awake")]
         private class SetupResources
@@ -49,7 +50,7 @@ namespace UCU
             {
                 // This branch collects every loaded weapon, prop, ability and projectile in
                 // memory, not only those in the database lists.
-                if (Main.LUCM.Value)
+                if (!Application.isEditor && Main.LUCM.Value)
                 {
                     // Holds game object names and entity names already taken, so a projectile
                     // whose name matches an earlier one is skipped as a duplicate.
@@ -171,7 +172,7 @@ namespace UCU
                 }
                 // This branch keeps the database's own lists and only sets each item to show in
                 // the editor and fixes ability names. Projectiles are left untouched.
-                if (!Main.LUCM.Value)
+                if (Application.isEditor || !Main.LUCM.Value)
                 {
 
                     LandfallUnitDatabase load = Resources.Load("Landfall Unit Database") as LandfallUnitDatabase;
@@ -238,7 +239,7 @@ namespace UCU
                 [HarmonyPrefix]
                 public static void Prefix()
                 {
-                    if (!loadedalready && Main.LUCM.Value)
+                    if (!loadedalready && !Application.isEditor && Main.LUCM.Value)
                     {
                         List<String> HideProjectilesAnyways = new List<string>();
                         List<String> NamesToHideProjectilesAnyways = new List<string>();
