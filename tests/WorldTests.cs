@@ -135,7 +135,8 @@ namespace UCU.Tests
             Console.SetOut(log);
             Assert.Null(terrain.CallMethod("NoSuchMethod"));
             Assert.Contains("Call Method NoSuchMethod nulled", log.ToString());
-            Assert.ThrowsAny<Exception>(() => Reflection.GetField(terrain, "noSuchField"));
+            Assert.Null(Reflection.GetField(terrain, "noSuchField"));
+            Assert.Contains("(GetField) Failed to get field 'noSuchField'", log.ToString());
         }
     }
 }

@@ -23,8 +23,8 @@ namespace UCU
         }
         /// <summary>
         /// Reads a field found on the static type T, not the runtime type, so private fields of a
-        /// subclass are missed. If the field is not found, the read inside try logs the message,
-        /// and the read after it still throws.
+        /// subclass are missed. If the field is not found, the read inside try logs the message
+        /// and null is returned.
         /// </summary>
         public static object GetField<T>(this T instance, string fieldName, BindingFlags flags = (BindingFlags)(-1))
         {
@@ -36,6 +36,7 @@ namespace UCU
             catch
             {
                 Debug.Log("(GetField) Failed to get field '" + fieldName + "' for object '" + typeof(T).ToString() + "'. Try using manual BindingFlags.");
+                return null;
             }
 
             return field.GetValue(instance);
