@@ -116,7 +116,8 @@ namespace UCU
             List<(ProjectileEntity[], SpecialAbility[], PropItem[], WeaponItem[])> dff = new List<(ProjectileEntity[], SpecialAbility[], PropItem[], WeaponItem[])> { (Resources.FindObjectsOfTypeAll<ProjectileEntity>(), Resources.FindObjectsOfTypeAll<SpecialAbility>(), Resources.FindObjectsOfTypeAll<PropItem>(), Resources.FindObjectsOfTypeAll<WeaponItem>()) };
             List<IEnumerable<GameObject>> dffg = new List<IEnumerable<GameObject>>();
             // The order here is unit bases, combat moves, props, weapons. Each position is paired
-            // with tuple items 1 to 4 below, except that position 0 is paired with projectiles.
+            // with tuple items 1 to 4 below, except that position 0 stands for projectiles, which
+            // are checked against the database's projectiles.
             dffg.AddRange(new List<IEnumerable<GameObject>> { LandfallUnitDatabase.GetDatabase().UnitBaseList, LandfallUnitDatabase.GetDatabase().CombatMoveList, LandfallUnitDatabase.GetDatabase().CharacterPropList, LandfallUnitDatabase.GetDatabase().WeaponList });
 
             List<ProjectileEntity> allDff = new List<ProjectileEntity>();
@@ -132,7 +133,7 @@ namespace UCU
                     {
                         // Contains on an IEnumerable is a linear scan, so this costs loaded
                         // objects times list length for each category.
-                        if (!dffg[0].Contains(sdf2.gameObject))
+                        if (!LandfallUnitDatabase.GetDatabase().GetProjectiles().Contains(sdf2))
                         {
                             allDff.Add(sdf2);
                         }
