@@ -94,8 +94,8 @@ namespace UCU.Tests
             Assert.Contains("children [Spawned Archer, Spawned Archer]", After(output, "show Units"));
             Assert.Matches(@"position \(-?\d+(\.\d+)?, 0, -(1\d|2[0-4])(\.\d+)?\)", After(output, "show Units/Spawned Archer"));
             Assert.Contains("team = Blue", After(output, "show Units/Spawned Archer"));
-            // A name that matches nothing keeps the last match.
-            Assert.Contains("children [Spawned Archer, Spawned Archer, Spawned Archer]", After(output, "show Units", 1));
+            // A name that matches nothing spawns the list's first unit.
+            Assert.Contains("children [Spawned Archer, Spawned Archer, Spawned Thor]", After(output, "show Units", 1));
             Assert.EndsWith("Spawned Big Squire]", After(output, "show Units", 2).Split('\n')[1]);
         }
 

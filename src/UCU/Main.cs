@@ -413,8 +413,8 @@ namespace UCU
                     UnitBlueprint[] unitpe = defaultspawner.GetComponent<UnitEditorSpawnTestEnemies>().units;
                     int uy = 0;
                     // Leaves USID at the last unit whose name contains USN, so the latest match
-                    // wins. When nothing matches, USID keeps its previous value, which starts as
-                    // "0".
+                    // wins. When nothing matches, USID stays "0", the list's first unit.
+                    USID = "0";
                     foreach (UnitBlueprint p5 in unitpe)
                     {
                         if (p5.Entity.Name.Contains(USN))
@@ -446,7 +446,8 @@ namespace UCU
                     UnitBlueprint[] unitps = LandfallUnitDatabase.GetDatabase().GetCustomUnits(false);
                     int um = 0;
                     // Same name-match rule as the vanilla branch: the last match wins and the
-                    // previous USID is kept when none match.
+                    // first unit is used when none match.
+                    USID = "0";
                     foreach (var p9 in unitps)
                     {
                         if (p9.Entity.Name.Contains(USN))
