@@ -509,9 +509,9 @@ namespace UCU
                 // Restores the default colours. currentcolor is used as a parameter for each Set
                 // call, so each one must follow its own assignment; both Set calls also save the
                 // colour to config.
-                currentcolor = new Color(39f / 255f, 44f / 255f, 55f / 255f);
+                currentcolor = bgcolor;
                 instance.SetAllImages();
-                currentcolor = new Color(1f, 1f, 1f);
+                currentcolor = texcolor;
                 instance.SetAllText();
             }
             if (button == "UpdateCustom")
