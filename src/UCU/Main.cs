@@ -239,20 +239,17 @@ namespace UCU
             }
             if (button == "bypassclothing")
             {
-                UnitEditorManager p1 = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
-                Type p2 = typeof(Landfall.TABS.UnitEditor.UnitEditorManager);
-                FieldInfo p3 = p2.GetField("equipedClothes", BindingFlags.NonPublic | BindingFlags.Instance);
-                var p4 = p3.GetValue(p1);
+                UnitEditorManager editorManager = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
+                FieldInfo clothesField = typeof(UnitEditorManager).GetField("equipedClothes", BindingFlags.NonPublic | BindingFlags.Instance);
+                var clothes = clothesField.GetValue(editorManager);
                 // equipedClothes is private in UnitEditorManager and is reached by reflection;
-                // renaming it in the game makes GetField return null and this cast fail.
-                var p5 = ((List<UnitEditorManager.EquipedClothingWrapper>) p4)[0];
-                var p7 = p5.prop;
-                CharacterItem p6 = p7;
+                // renaming it in the game makes GetField return null and reading it fail.
+                CharacterItem firstItem = ((List<UnitEditorManager.EquipedClothingWrapper>) clothes)[0].prop;
                 // Equips the first worn clothing item fifteen more times. This reads index 0 of
                 // the private equipedClothes list, so it throws when nothing is worn.
-                for (int p8 = 0; p8 < 15; p8++)
+                for (int i = 0; i < 15; i++)
                 {
-                    p1.EquipNewProp(p6);
+                    editorManager.EquipNewProp(firstItem);
                 }
             }
             if (button == "LUCM")
@@ -525,158 +522,146 @@ namespace UCU
                     // is empty, nothing matches and nothing changes.
                     if (gameObject.GetComponent<Unit>().Entity.Name == custombase)
                     {
-                        UnitEditorManager t2 = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
-                        var t3 = t2.UnitBases;
-                        var t5 = t3[0];
+                        UnitEditorManager editorManager = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
+                        var firstBase = editorManager.UnitBases[0];
                         // Copies the first base's blueprint so the game's own base blueprint is
                         // not changed when UnitBase is reassigned below.
-                        UnitBlueprint t6 = new UnitBlueprint(t5.UnitBaseBlueprint);
-                        t6.voiceBundle = t3[0].UnitBaseBlueprint.voiceBundle;
-                        List<UnitEditorManager.UnitBaseWrapper> t4 = new List<UnitEditorManager.UnitBaseWrapper>();
-                        UnitEditorManager.UnitBaseWrapper t7 = new UnitEditorManager.UnitBaseWrapper();
-                        t7.BaseDisplayName = custombase;
-                        t7.BaseIcon = t5.BaseIcon;
-                        t7.UnitBaseBlueprint = t6;
-                        t7.UnitBaseRestriction = CharacterItem.UnitBaseRestrictions.None;
-                        t7.UnitBaseBlueprint.UnitBase = gameObject;
-                        t4.Add(t7);
-                        GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>().UnitBases = t4.ToArray();
-                        GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>().UIManager.InitlizeUnitBaseButtons(t4.ToArray());
+                        UnitBlueprint blueprint = new UnitBlueprint(firstBase.UnitBaseBlueprint);
+                        blueprint.voiceBundle = firstBase.UnitBaseBlueprint.voiceBundle;
+                        List<UnitEditorManager.UnitBaseWrapper> newBases = new List<UnitEditorManager.UnitBaseWrapper>();
+                        UnitEditorManager.UnitBaseWrapper newBase = new UnitEditorManager.UnitBaseWrapper();
+                        newBase.BaseDisplayName = custombase;
+                        newBase.BaseIcon = firstBase.BaseIcon;
+                        newBase.UnitBaseBlueprint = blueprint;
+                        newBase.UnitBaseRestriction = CharacterItem.UnitBaseRestrictions.None;
+                        newBase.UnitBaseBlueprint.UnitBase = gameObject;
+                        newBases.Add(newBase);
+                        GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>().UnitBases = newBases.ToArray();
+                        GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>().UIManager.InitlizeUnitBaseButtons(newBases.ToArray());
                     }
                 }
             }
             if (button == "randomweapon")
             {
-                UnitEditorManager iww = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
+                UnitEditorManager editorManager = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
                 var weaplist = LandfallUnitDatabase.GetDatabase().WeaponList;
-                List<CharacterItem> weaplistt = new List<CharacterItem>();
+                List<CharacterItem> weapons = new List<CharacterItem>();
                 foreach (GameObject gameObject in weaplist)
                 {
-                    weaplistt.Add(gameObject.GetComponentInChildren<CharacterItem>());
+                    weapons.Add(gameObject.GetComponentInChildren<CharacterItem>());
                 }
-                bool t8;
+                bool mainHand;
                 // SpawnWeapon's bool is true only when the amount is exactly 1, so any other
                 // amount selects the other hand.
                 if (randomizeramount == 1)
                 {
-                    t8 = true;
+                    mainHand = true;
                 }
                 else
                 {
-                    t8 = false;
+                    mainHand = false;
                 }
-                Debug.Log(t8);
-                CharacterItem t9 = weaplistt[rand.Next(weaplistt.Count)];
-                iww.SpawnWeapon(t9, t8);
+                Debug.Log(mainHand);
+                CharacterItem weapon = weapons[rand.Next(weapons.Count)];
+                editorManager.SpawnWeapon(weapon, mainHand);
             }
             if (button == "randomweaponcolor")
             {
                 var colors = LandfallUnitDatabase.GetDatabase().colorPalette.Colors;
-                ColorPaletteData t11 = colors[rand.Next(colors.Length)];
-                UnitEditorManager iwe = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
-                Type iwa = typeof(UnitEditorManager);
-                UnitEditorManager.EquipedWeaponWrapper equip3 = null;
+                ColorPaletteData color = colors[rand.Next(colors.Length)];
+                UnitEditorManager editorManager = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
+                UnitEditorManager.EquipedWeaponWrapper weapon = null;
                 // Any positive amount recolours the main-hand weapon, while zero or less recolours
                 // the off-hand. This rule differs from the ==1 test used for weapons and
                 // projectiles.
                 if (randomizeramount > 0)
                 {
                     Debug.Log(true);
-                    var t12 = iwa.GetField("mainHandWeapon", BindingFlags.NonPublic | BindingFlags.Instance);
-                    var t13 = t12.GetValue(iwe);
-                    var t14 = (UnitEditorManager.EquipedWeaponWrapper) t13;
-                    equip3 = t14;
+                    weapon = (UnitEditorManager.EquipedWeaponWrapper) typeof(UnitEditorManager).GetField("mainHandWeapon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editorManager);
                 }
                 else
                 {
                     Debug.Log(false);
-                    var t12 = iwa.GetField("offhandWeapon", BindingFlags.NonPublic | BindingFlags.Instance);
-                    var t13 = t12.GetValue(iwe);
-                    var t14 = (UnitEditorManager.EquipedWeaponWrapper) t13;
-                    equip3 = t14;
+                    weapon = (UnitEditorManager.EquipedWeaponWrapper) typeof(UnitEditorManager).GetField("offhandWeapon", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(editorManager);
                 }
                 // submeshindex picks which material slot on the prop gets the colour.
-                iwe.ColorProp(equip3, submeshindex, t11);
+                editorManager.ColorProp(weapon, submeshindex, color);
             }
             if (button == "randomprojectile")
             {
-                UnitEditorManager iw = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
+                UnitEditorManager editorManager = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
                 var proj = LandfallUnitDatabase.GetDatabase().GetProjectiles();
-                bool t15;
+                bool mainHand;
                 if (randomizeramount == 1)
                 {
-                    t15 = true;
+                    mainHand = true;
                 }
                 else
                 {
-                    t15 = false;
+                    mainHand = false;
                 }
-                Debug.Log(t15);
-                var t16 = proj[rand.Next(proj.Length)];
-                iw.EquipProjectile(t16, t15);
+                Debug.Log(mainHand);
+                var projectile = proj[rand.Next(proj.Length)];
+                editorManager.EquipProjectile(projectile, mainHand);
             }
             if (button == "randomclothing")
             {
-                UnitEditorManager i = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
-                var weaplist = LandfallUnitDatabase.GetDatabase().CharacterPropList;
-                List<CharacterItem> weaplistt = new List<CharacterItem>();
-                foreach (GameObject gameObject in weaplist)
+                UnitEditorManager editorManager = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
+                var proplist = LandfallUnitDatabase.GetDatabase().CharacterPropList;
+                List<CharacterItem> clothing = new List<CharacterItem>();
+                foreach (GameObject gameObject in proplist)
                 {
-                    weaplistt.Add(gameObject.GetComponentInChildren<CharacterItem>());
+                    clothing.Add(gameObject.GetComponentInChildren<CharacterItem>());
                 }
                 // Equips randomizeramount random clothing items; zero or a negative amount equips
                 // none. Duplicates are possible because each pick is independent.
-                for (int i3 = 0; i3 < randomizeramount; i3++)
+                for (int i = 0; i < randomizeramount; i++)
                 {
-                    CharacterItem t17 = weaplistt[rand.Next(weaplistt.Count)];
-                    i.EquipNewProp(t17);
+                    CharacterItem item = clothing[rand.Next(clothing.Count)];
+                    editorManager.EquipNewProp(item);
                 }
             }
             if (button == "randomclothingcolor")
             {
                 var colors = LandfallUnitDatabase.GetDatabase().colorPalette.Colors;
-                ColorPaletteData t19 = colors[rand.Next(colors.Length)];
-                UnitEditorManager i1 = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
-                var t21 = typeof(UnitEditorManager);
-                var t22 = t21.GetField("equipedClothes", BindingFlags.Instance | BindingFlags.NonPublic);
-                var t23 = t22.GetValue(i1);
-                var t24 = (List<UnitEditorManager.EquipedClothingWrapper>) t23;
-                var t20 = t24;
+                ColorPaletteData color = colors[rand.Next(colors.Length)];
+                UnitEditorManager editorManager = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
+                var clothes = (List<UnitEditorManager.EquipedClothingWrapper>) typeof(UnitEditorManager).GetField("equipedClothes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editorManager);
                 // Here randomizeramount is the worn item's number, so 1 is the first item; an
                 // amount past the worn count throws.
-                i1.ColorProp(t20[randomizeramount - 1], submeshindex, t19);
+                editorManager.ColorProp(clothes[randomizeramount - 1], submeshindex, color);
             }
             if (button == "randomability")
             {
-                UnitEditorManager io = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
-                var weaplist = LandfallUnitDatabase.GetDatabase().CombatMoveList;
-                List<SpecialAbility> weaplistt = new List<SpecialAbility>();
-                foreach (GameObject gameObject in weaplist)
+                UnitEditorManager editorManager = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
+                var movelist = LandfallUnitDatabase.GetDatabase().CombatMoveList;
+                List<SpecialAbility> abilities = new List<SpecialAbility>();
+                foreach (GameObject gameObject in movelist)
                 {
-                    weaplistt.Add(gameObject.GetComponentInChildren<SpecialAbility>());
+                    abilities.Add(gameObject.GetComponentInChildren<SpecialAbility>());
                 }
-                for (int i3 = 0; i3 < randomizeramount; i3++)
+                for (int i = 0; i < randomizeramount; i++)
                 {
-                    SpecialAbility t25 = weaplistt[rand.Next(weaplistt.Count)];
-                    io.EquipNewAbility(t25);
+                    SpecialAbility ability = abilities[rand.Next(abilities.Count)];
+                    editorManager.EquipNewAbility(ability);
                 }
             }
             if (button == "removeall")
             {
                 Debug.Log(selectedrandomizer);
-                UnitEditorManager iwr = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
+                UnitEditorManager editorManager = GameObject.Find("UnitEditorManager").GetComponent<UnitEditorManager>();
                 if (selectedrandomizer == "CLOTHING")
                 {
-                    iwr.ClearClothes();
+                    editorManager.ClearClothes();
                 }
                 if (selectedrandomizer == "ABILITIES")
                 {
                     // Abilities have no public clear method, so the private list is replaced with
                     // an empty one and the UI cells are then removed to match.
-                    FieldInfo iw1 = typeof(UnitEditorManager).GetField("equipedAbilities", BindingFlags.Instance | BindingFlags.NonPublic);
-                    List<UnitEditorManager.EquipedSpecialAbility> iw2 = new List<UnitEditorManager.EquipedSpecialAbility>();
-                    iw1.SetValue(iwr, iw2);
-                    iwr.UIManager.RemoveAllAbilityUI();
+                    FieldInfo abilitiesField = typeof(UnitEditorManager).GetField("equipedAbilities", BindingFlags.Instance | BindingFlags.NonPublic);
+                    abilitiesField.SetValue(editorManager, new List<UnitEditorManager.EquipedSpecialAbility>());
+                    editorManager.UIManager.RemoveAllAbilityUI();
+
                 }
             }
         }
