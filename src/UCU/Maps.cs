@@ -73,10 +73,10 @@ namespace UCU
                     PropItem[] props = Resources.FindObjectsOfTypeAll<PropItem>();
                     SpecialAbility[] abilities = Resources.FindObjectsOfTypeAll<SpecialAbility>();
                     ProjectileEntity[] projectiles = Resources.FindObjectsOfTypeAll<ProjectileEntity>();
-                    List<GameObject> listt = new List<GameObject>();
-                    List<GameObject> listtt = new List<GameObject>();
-                    List<GameObject> listttt = new List<GameObject>();
-                    List<GameObject> listtttt = new List<GameObject>();
+                    List<GameObject> weaponObjects = new List<GameObject>();
+                    List<GameObject> propObjects = new List<GameObject>();
+                    List<GameObject> abilityObjects = new List<GameObject>();
+                    List<GameObject> projectileObjects = new List<GameObject>();
 
                     WeaponItem[] weaponArray = weapons;
                     for (int i = 0; i < weaponArray.Length; i++)
@@ -86,7 +86,7 @@ namespace UCU
                         // m_showInEditor is private on CharacterItem, so it is set by reflection.
                         // Without it the item stays hidden in the editor.
                         typeof(CharacterItem).GetField("m_showInEditor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(last, true);
-                        listt.Add(item.gameObject);
+                        weaponObjects.Add(item.gameObject);
 
                     }
                     PropItem[] propArray = props;
@@ -95,7 +95,7 @@ namespace UCU
                         PropItem item = propArray[i];
                         CharacterItem last = item.GetComponent<PropItem>();
                         typeof(CharacterItem).GetField("m_showInEditor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(last, true);
-                        listtt.Add(item.gameObject);
+                        propObjects.Add(item.gameObject);
                     }
                     SpecialAbility[] abilityArray = abilities;
                     for (int i = 0; i < abilityArray.Length; i++)
@@ -119,7 +119,7 @@ namespace UCU
                             }
                         }
                         typeof(CharacterItem).GetField("m_showInEditor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(last, true);
-                        listttt.Add(item.gameObject);
+                        abilityObjects.Add(item.gameObject);
                     }
                     ProjectileEntity[] projectileArray = projectiles;
                     for (int i = 0; i < projectileArray.Length; i++)
@@ -132,7 +132,7 @@ namespace UCU
                         {
                             HideProjectilesAnyways.Add(item.gameObject.name);
                             HideProjectilesAnyways.Add(item.gameObject.GetComponent<ProjectileEntity>().Entity.Name);
-                            listtttt.Add(item.gameObject);
+                            projectileObjects.Add(item.gameObject);
 
                         }
                        // This runs for every projectile, including skipped duplicates. Remove does
@@ -141,7 +141,7 @@ namespace UCU
                         {
                                 if (item.gameObject.name.Contains(name) || item.Entity.Name?.Contains(name) == true)
                             {
-                                listtttt.Remove(item.gameObject);
+                                projectileObjects.Remove(item.gameObject);
                             }
                         }
                     }
@@ -164,10 +164,10 @@ namespace UCU
                     // The private list fields of the loaded database are replaced outright, so
                     // anything in them before is dropped. The field names must match the game's
                     // private fields exactly, or GetField returns null and SetValue throws.
-                    typelandunitdata.GetField("Weapons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listt);
-                    typelandunitdata.GetField("CharacterProps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listtt);
-                    typelandunitdata.GetField("CombatMoves", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listttt);
-                    typelandunitdata.GetField("Projectiles", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listtttt);
+                    typelandunitdata.GetField("Weapons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, weaponObjects);
+                    typelandunitdata.GetField("CharacterProps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, propObjects);
+                    typelandunitdata.GetField("CombatMoves", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, abilityObjects);
+                    typelandunitdata.GetField("Projectiles", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, projectileObjects);
 
                 }
                 // This branch keeps the database's own lists and only sets each item to show in
@@ -179,20 +179,20 @@ namespace UCU
                     IEnumerable<GameObject> weapons = load.WeaponList;
                     IEnumerable<GameObject> props = load.CharacterPropList;
                     IEnumerable<GameObject> abilities = load.CombatMoveList;
-                    List<GameObject> listt = new List<GameObject>();
-                    List<GameObject> listtt = new List<GameObject>();
-                    List<GameObject> listttt = new List<GameObject>();
+                    List<GameObject> weaponObjects = new List<GameObject>();
+                    List<GameObject> propObjects = new List<GameObject>();
+                    List<GameObject> abilityObjects = new List<GameObject>();
                     foreach (GameObject item in weapons)
                     {
                         CharacterItem last = item.GetComponent<WeaponItem>();
                         typeof(CharacterItem).GetField("m_showInEditor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(last, true);
-                        listt.Add(item.gameObject);
+                        weaponObjects.Add(item.gameObject);
                     }
                     foreach (GameObject item in props)
                     {
                         CharacterItem last = item.GetComponent<PropItem>();
                         typeof(CharacterItem).GetField("m_showInEditor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(last, true);
-                        listtt.Add(item.gameObject);
+                        propObjects.Add(item.gameObject);
                     }
                     foreach (GameObject item in abilities)
                     {
@@ -211,7 +211,7 @@ namespace UCU
                                 last.Entity.Name = item.gameObject.name;
                             }
                         }
-                        listttt.Add(item.gameObject);
+                        abilityObjects.Add(item.gameObject);
                     }
                     IEnumerable<GameObject> unitBaseList = (LandfallUnitDatabase.GetDatabase() as LandfallUnitDatabase).UnitBaseList;
                     List<string> baseNames = new List<string>();
@@ -222,9 +222,9 @@ namespace UCU
                     Main.instance.CustomBases.ClearOptions();
                     Main.instance.CustomBases.AddOptions(baseNames);
                     Type typelandunitdata = typeof(LandfallUnitDatabase);
-                    typelandunitdata.GetField("Weapons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listt);
-                    typelandunitdata.GetField("CharacterProps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listtt);
-                    typelandunitdata.GetField("CombatMoves", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listttt);
+                    typelandunitdata.GetField("Weapons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, weaponObjects);
+                    typelandunitdata.GetField("CharacterProps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, propObjects);
+                    typelandunitdata.GetField("CombatMoves", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, abilityObjects);
                 }
 
             }
@@ -259,10 +259,10 @@ namespace UCU
                         PropItem[] props = Resources.FindObjectsOfTypeAll<PropItem>();
                         SpecialAbility[] abilities = Resources.FindObjectsOfTypeAll<SpecialAbility>();
                         ProjectileEntity[] projectiles = Resources.FindObjectsOfTypeAll<ProjectileEntity>();
-                        List<GameObject> listt = new List<GameObject>();
-                        List<GameObject> listtt = new List<GameObject>();
-                        List<GameObject> listttt = new List<GameObject>();
-                        List<GameObject> listtttt = new List<GameObject>();
+                        List<GameObject> weaponObjects = new List<GameObject>();
+                        List<GameObject> propObjects = new List<GameObject>();
+                        List<GameObject> abilityObjects = new List<GameObject>();
+                        List<GameObject> projectileObjects = new List<GameObject>();
 
                         WeaponItem[] weaponArray = weapons;
                         for (int i = 0; i < weaponArray.Length; i++)
@@ -270,7 +270,7 @@ namespace UCU
                             WeaponItem item = weaponArray[i];
                             CharacterItem last = item.GetComponent<WeaponItem>();
                             typeof(CharacterItem).GetField("m_showInEditor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(last, true);
-                            listt.Add(item.gameObject);
+                            weaponObjects.Add(item.gameObject);
 
                         }
                         PropItem[] propArray = props;
@@ -279,7 +279,7 @@ namespace UCU
                             PropItem item = propArray[i];
                             CharacterItem last = item.GetComponent<PropItem>();
                             typeof(CharacterItem).GetField("m_showInEditor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(last, true);
-                            listtt.Add(item.gameObject);
+                            propObjects.Add(item.gameObject);
                         }
                         SpecialAbility[] abilityArray = abilities;
                         for (int i = 0; i < abilityArray.Length; i++)
@@ -289,7 +289,7 @@ namespace UCU
                             // Unlike the editor patch, abilities here do not get their names
                             // fixed.
                             typeof(CharacterItem).GetField("m_showInEditor", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(last, true);
-                            listttt.Add(item.gameObject);
+                            abilityObjects.Add(item.gameObject);
                         }
                         ProjectileEntity[] projectileArray = projectiles;
                         for (int i = 0; i < projectileArray.Length; i++)
@@ -299,14 +299,14 @@ namespace UCU
                             {
                                 HideProjectilesAnyways.Add(item.gameObject.name);
                                 HideProjectilesAnyways.Add(item.gameObject.GetComponent<ProjectileEntity>().Entity.Name);
-                                listtttt.Add(item.gameObject);
+                                projectileObjects.Add(item.gameObject);
 
                             }
                             foreach (string name in NamesToHideProjectilesAnyways)
                             {
                                 if (item.gameObject.name.Contains(name) || item.Entity.Name?.Contains(name) == true)
                                 {
-                                    listtttt.Remove(item.gameObject);
+                                    projectileObjects.Remove(item.gameObject);
                                 }
                             }
                         }
@@ -314,10 +314,10 @@ namespace UCU
 
 
                         Type typelandunitdata = typeof(LandfallUnitDatabase);
-                        typelandunitdata.GetField("Weapons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listt);
-                        typelandunitdata.GetField("CharacterProps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listtt);
-                        typelandunitdata.GetField("CombatMoves", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listttt);
-                        typelandunitdata.GetField("Projectiles", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, listtttt);
+                        typelandunitdata.GetField("Weapons", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, weaponObjects);
+                        typelandunitdata.GetField("CharacterProps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, propObjects);
+                        typelandunitdata.GetField("CombatMoves", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, abilityObjects);
+                        typelandunitdata.GetField("Projectiles", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(load, projectileObjects);
                     }
                 }
             }
@@ -419,7 +419,7 @@ namespace UCU
             /// While songoverwrite is set, any request for another song is redirected to songref.
             /// </summary>
             [HarmonyPatch(typeof(MusicHandler), "PlaySong")]
-            private class MHSP
+            private class MusicHandlerPlaySong
             {
                 [HarmonyPrefix]
                 public static bool Prefix(MusicHandler __instance, ref string songRef)
