@@ -113,64 +113,64 @@ namespace UCU
             }
             // Resources.FindObjectsOfTypeAll also returns inactive and non-scene objects, so this
             // covers everything currently loaded of each type.
-            List<(ProjectileEntity[], SpecialAbility[], PropItem[], WeaponItem[])> dff = new List<(ProjectileEntity[], SpecialAbility[], PropItem[], WeaponItem[])> { (Resources.FindObjectsOfTypeAll<ProjectileEntity>(), Resources.FindObjectsOfTypeAll<SpecialAbility>(), Resources.FindObjectsOfTypeAll<PropItem>(), Resources.FindObjectsOfTypeAll<WeaponItem>()) };
-            List<IEnumerable<GameObject>> dffg = new List<IEnumerable<GameObject>>();
+            List<(ProjectileEntity[], SpecialAbility[], PropItem[], WeaponItem[])> loaded = new List<(ProjectileEntity[], SpecialAbility[], PropItem[], WeaponItem[])> { (Resources.FindObjectsOfTypeAll<ProjectileEntity>(), Resources.FindObjectsOfTypeAll<SpecialAbility>(), Resources.FindObjectsOfTypeAll<PropItem>(), Resources.FindObjectsOfTypeAll<WeaponItem>()) };
+            List<IEnumerable<GameObject>> databaseLists = new List<IEnumerable<GameObject>>();
             // The order here is unit bases, combat moves, props, weapons. Each position is paired
             // with tuple items 1 to 4 below, except that position 0 stands for projectiles, which
             // are checked against the database's projectiles.
-            dffg.AddRange(new List<IEnumerable<GameObject>> { LandfallUnitDatabase.GetDatabase().UnitBaseList, LandfallUnitDatabase.GetDatabase().CombatMoveList, LandfallUnitDatabase.GetDatabase().CharacterPropList, LandfallUnitDatabase.GetDatabase().WeaponList });
+            databaseLists.AddRange(new List<IEnumerable<GameObject>> { LandfallUnitDatabase.GetDatabase().UnitBaseList, LandfallUnitDatabase.GetDatabase().CombatMoveList, LandfallUnitDatabase.GetDatabase().CharacterPropList, LandfallUnitDatabase.GetDatabase().WeaponList });
 
-            List<ProjectileEntity> allDff = new List<ProjectileEntity>();
-            List<SpecialAbility> allDffg = new List<SpecialAbility>();
-            List<PropItem> allDff2 = new List<PropItem>();
-            List<WeaponItem> allDffg2 = new List<WeaponItem>();
-            foreach (IEnumerable<GameObject> sdf in dffg)
+            List<ProjectileEntity> missingProjectiles = new List<ProjectileEntity>();
+            List<SpecialAbility> missingAbilities = new List<SpecialAbility>();
+            List<PropItem> missingProps = new List<PropItem>();
+            List<WeaponItem> missingWeapons = new List<WeaponItem>();
+            foreach (IEnumerable<GameObject> databaseList in databaseLists)
             {
                 // Branches match by reference to each list, so each pass through the loop fills
                 // exactly one of the four result lists.
-                if(sdf == dffg[0]) {
-                    foreach (var sdf2 in dff[0].Item1)
+                if(databaseList == databaseLists[0]) {
+                    foreach (var item in loaded[0].Item1)
                     {
                         // Contains on an IEnumerable is a linear scan, so this costs loaded
                         // objects times list length for each category.
-                        if (!LandfallUnitDatabase.GetDatabase().GetProjectiles().Contains(sdf2))
+                        if (!LandfallUnitDatabase.GetDatabase().GetProjectiles().Contains(item))
                         {
-                            allDff.Add(sdf2);
+                            missingProjectiles.Add(item);
                         }
                     }
                 }
-                if (sdf == dffg[1])
+                if (databaseList == databaseLists[1])
                 {
-                    foreach (var sdf2 in dff[0].Item2)
+                    foreach (var item in loaded[0].Item2)
                     {
-                        if (!dffg[1].Contains(sdf2.gameObject))
+                        if (!databaseLists[1].Contains(item.gameObject))
                         {
-                            allDffg.Add(sdf2);
+                            missingAbilities.Add(item);
                         }
                     }
                 }
-                if (sdf == dffg[2])
+                if (databaseList == databaseLists[2])
                 {
-                    foreach (var sdf2 in dff[0].Item3)
+                    foreach (var item in loaded[0].Item3)
                     {
-                        if (!dffg[2].Contains(sdf2.gameObject))
+                        if (!databaseLists[2].Contains(item.gameObject))
                         {
-                            allDff2.Add(sdf2);
+                            missingProps.Add(item);
                         }
                     }
                 }
-                if (sdf == dffg[3])
+                if (databaseList == databaseLists[3])
                 {
-                    foreach (var sdf2 in dff[0].Item4)
+                    foreach (var item in loaded[0].Item4)
                     {
-                        if (!dffg[3].Contains(sdf2.gameObject))
+                        if (!databaseLists[3].Contains(item.gameObject))
                         {
-                            allDffg2.Add(sdf2);
+                            missingWeapons.Add(item);
                         }
                     }
                 }
             }
-            List<(ProjectileEntity[], SpecialAbility[], PropItem[], WeaponItem[])> stuff = new List<(ProjectileEntity[], SpecialAbility[], PropItem[], WeaponItem[])> { (allDff.ToArray(), allDffg.ToArray(), allDff2.ToArray(), allDffg2.ToArray()) };
+            List<(ProjectileEntity[], SpecialAbility[], PropItem[], WeaponItem[])> missing = new List<(ProjectileEntity[], SpecialAbility[], PropItem[], WeaponItem[])> { (missingProjectiles.ToArray(), missingAbilities.ToArray(), missingProps.ToArray(), missingWeapons.ToArray()) };
 
             // File.Exists is false for a folder, so this always runs. CreateDirectory does nothing
             // when the folder already exists.
@@ -202,48 +202,48 @@ namespace UCU
                     sw.WriteLine("Generated by UCM by ModMaker#0000");
                 }
                 if(l == 0)
-                    foreach (var asq in stuff[0].Item1)
+                    foreach (var item in missing[0].Item1)
                     {
                         // Each line has the form "name guid". The first two characters of the GUID
                         // text are dropped, and a GUID string shorter than two characters would
                         // throw.
-                        string guid = asq.Entity.GUID.ToString();
+                        string guid = item.Entity.GUID.ToString();
                         guid = guid.Substring(2);
                         // The file is reopened in append mode for every entry, so partial output
                         // stays on disk if a later entry throws.
                         using (StreamWriter sw = File.AppendText(path))
                         {
-                            sw.WriteLine($"{asq.name} {guid}");
+                            sw.WriteLine($"{item.name} {guid}");
                         }
                     }
                 if (l == 1)
-                    foreach (var asq in stuff[0].Item2)
+                    foreach (var item in missing[0].Item2)
                     {
-                        string guid = asq.Entity.GUID.ToString();
+                        string guid = item.Entity.GUID.ToString();
                         guid = guid.Substring(2);
                         using (StreamWriter sw = File.AppendText(path))
                         {
-                            sw.WriteLine($"{asq.name} {guid}");
+                            sw.WriteLine($"{item.name} {guid}");
                         }
                     }
                 if (l == 2)
-                    foreach (var asq in stuff[0].Item3)
+                    foreach (var item in missing[0].Item3)
                     {
-                        string guid = asq.Entity.GUID.ToString();
+                        string guid = item.Entity.GUID.ToString();
                         guid = guid.Substring(2);
                         using (StreamWriter sw = File.AppendText(path))
                         {
-                            sw.WriteLine($"{asq.name} {guid}");
+                            sw.WriteLine($"{item.name} {guid}");
                         }
                     }
                 if (l == 3)
-                    foreach (var asq in stuff[0].Item4)
+                    foreach (var item in missing[0].Item4)
                     {
-                        string guid = asq.Entity.GUID.ToString();
+                        string guid = item.Entity.GUID.ToString();
                         guid = guid.Substring(2);
                         using (StreamWriter sw = File.AppendText(path))
                         {
-                            sw.WriteLine($"{asq.name} {guid}");
+                            sw.WriteLine($"{item.name} {guid}");
                         }
                     }
             }
@@ -258,8 +258,8 @@ namespace UCU
             {
                 return;
             }
-            List<IEnumerable<GameObject>> hsdfsdf = new List<IEnumerable<GameObject>>();
-            hsdfsdf.AddRange(new List<IEnumerable<GameObject>> { LandfallUnitDatabase.GetDatabase().UnitBaseList, LandfallUnitDatabase.GetDatabase().CombatMoveList, LandfallUnitDatabase.GetDatabase().CharacterPropList, LandfallUnitDatabase.GetDatabase().WeaponList });
+            List<IEnumerable<GameObject>> databaseLists = new List<IEnumerable<GameObject>>();
+            databaseLists.AddRange(new List<IEnumerable<GameObject>> { LandfallUnitDatabase.GetDatabase().UnitBaseList, LandfallUnitDatabase.GetDatabase().CombatMoveList, LandfallUnitDatabase.GetDatabase().CharacterPropList, LandfallUnitDatabase.GetDatabase().WeaponList });
             if (!File.Exists(Application.streamingAssetsPath))
             {
                 Directory.CreateDirectory(Application.streamingAssetsPath);
@@ -272,15 +272,15 @@ namespace UCU
             }
             Main.i2 = Main.unitbasenames.Count;
             string path = "";
-            foreach (var sdf in hsdfsdf)
+            foreach (var databaseList in databaseLists)
             {
-                if(sdf == hsdfsdf[0])
+                if(databaseList == databaseLists[0])
                 path = Application.streamingAssetsPath + "/unitbase.txt";
-                if(sdf == hsdfsdf[1])
+                if(databaseList == databaseLists[1])
                 path = Application.streamingAssetsPath + "/combat.txt";
-                if (sdf == hsdfsdf[2])
+                if (databaseList == databaseLists[2])
                     path = Application.streamingAssetsPath + "/clothing.txt";
-                if (sdf == hsdfsdf[3])
+                if (databaseList == databaseLists[3])
                     path = Application.streamingAssetsPath + "/weapons.txt";
                 if (File.Exists(path))
                 {
@@ -290,44 +290,44 @@ namespace UCU
                 {
                     sw.WriteLine("Generated by UCM by ModMaker#0000");
                 }
-                foreach(GameObject asq in sdf)
+                foreach(GameObject item in databaseList)
                 {
-                    if(sdf == hsdfsdf[0])
+                    if(databaseList == databaseLists[0])
                     {
                         // GetComponent returns null if a unit base lacks a Unit component, and
                         // then the Entity access throws.
-                        string guid = asq.GetComponent<Unit>().Entity.GUID.ToString();
+                        string guid = item.GetComponent<Unit>().Entity.GUID.ToString();
                         guid = guid.Substring(2);
                         using (StreamWriter sw = File.AppendText(path))
                         {
-                            sw.WriteLine($"{asq.name} {guid}");
+                            sw.WriteLine($"{item.name} {guid}");
                         }
                     }
-                    if (sdf == hsdfsdf[1])
+                    if (databaseList == databaseLists[1])
                     {
-                        string guid = asq.GetComponent<SpecialAbility>().Entity.GUID.ToString();
+                        string guid = item.GetComponent<SpecialAbility>().Entity.GUID.ToString();
                         guid = guid.Substring(2);
                         using (StreamWriter sw = File.AppendText(path))
                         {
-                            sw.WriteLine($"{asq.name} {guid}");
+                            sw.WriteLine($"{item.name} {guid}");
                         }
                     }
-                if (sdf == hsdfsdf[2])
+                if (databaseList == databaseLists[2])
                 {
-                    string guid = asq.GetComponent<PropItem>().Entity.GUID.ToString();
+                    string guid = item.GetComponent<PropItem>().Entity.GUID.ToString();
                     guid = guid.Substring(2);
                     using (StreamWriter sw = File.AppendText(path))
                     {
-                        sw.WriteLine($"{asq.name} {guid}");
+                        sw.WriteLine($"{item.name} {guid}");
                     }
                 }
-                if (sdf == hsdfsdf[3])
+                if (databaseList == databaseLists[3])
                 {
-                    string guid = asq.GetComponent<WeaponItem>().Entity.GUID.ToString();
+                    string guid = item.GetComponent<WeaponItem>().Entity.GUID.ToString();
                     guid = guid.Substring(2);
                     using (StreamWriter sw = File.AppendText(path))
                     {
-                        sw.WriteLine($"{asq.name} {guid}");
+                        sw.WriteLine($"{item.name} {guid}");
                     }
                 }
             }
@@ -343,13 +343,13 @@ namespace UCU
             {
                 sw.WriteLine("Generated by UCM by ModMaker#0000");
             }
-            foreach (var asq in LandfallUnitDatabase.GetDatabase().VoiceBundlesList)
+            foreach (var item in LandfallUnitDatabase.GetDatabase().VoiceBundlesList)
             {
-                string guid = asq.Entity.GUID.ToString();
+                string guid = item.Entity.GUID.ToString();
                 guid = guid.Substring(2);
                 using (StreamWriter sw = File.AppendText(path))
                 {
-                    sw.WriteLine($"{asq.name} {guid}");
+                    sw.WriteLine($"{item.name} {guid}");
                 }
             }
             path = Application.streamingAssetsPath + "/projectiles.txt";
@@ -361,13 +361,13 @@ namespace UCU
             {
                 sw.WriteLine("Generated by UCM by ModMaker#0000");
             }
-            foreach (var asq in LandfallUnitDatabase.GetDatabase().GetProjectiles())
+            foreach (var item in LandfallUnitDatabase.GetDatabase().GetProjectiles())
             {
-                string guid = asq.Entity.GUID.ToString();
+                string guid = item.Entity.GUID.ToString();
                 guid = guid.Substring(2);
                 using (StreamWriter sw = File.AppendText(path))
                 {
-                    sw.WriteLine($"{asq.name} {guid}");
+                    sw.WriteLine($"{item.name} {guid}");
                 }
             }
         }
