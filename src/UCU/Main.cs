@@ -934,7 +934,7 @@ namespace UCU
                 bool p = false;
                 // Wraps the tooltip: once more than 30 characters have passed, a newline goes
                 // before the next space. A 40-character word is therefore not broken.
-                foreach (var gameObject in tooltip)
+                foreach (var character in tooltip)
                 {
                     o++;
                     if (o > 30)
@@ -942,12 +942,12 @@ namespace UCU
                         o = 0;
                         p = true;
                     }
-                    if (p && gameObject == ' ')
+                    if (p && character == ' ')
                     {
                         p = false;
                         t.Add('\n');
                     }
-                    t.Add(gameObject);
+                    t.Add(character);
                 }
                 tipobj.GetComponentInChildren<Text>().text = new string(t.ToArray());
                 // Forces the layout to recalculate now so the box resizes to the new text in the
